@@ -1,0 +1,13 @@
+using UnityEngine;
+
+using XLib;
+
+/// <summary>
+/// Implementers fill a list item from one source value; callers pass the same item instance to both
+/// methods.
+/// </summary>
+public interface ItemLayoutControl<T>
+{
+    void Initialize(T source, GameObject item);
+    void Motify(T source, GameObject item);
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+using XLib;
+
+public enum RankType
+{
+    /// <summary>
+    /// Selects which leaderboard to show; the choices are local or world.
+    /// </summary>
+    Local,
+    World,
+}

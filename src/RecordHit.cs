@@ -1,0 +1,15 @@
+using UnityEngine;
+using System;
+
+using XLib;
+
+/// <summary>
+/// Serializable so Unity can save a hit as a plain value with its fields.
+/// </summary>
+[Serializable]
+public struct RecordHit
+{
+    public float time;
+    public Vector2 start;
+    public Vector2 end;
+}
