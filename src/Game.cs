@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
-using PathologicalGames;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using XLib;
 
 /// <summary>
 /// Implementers fill a list item from one source value; callers pass the same item instance to both

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using XLib;
 
 /// <summary>
 /// Serializable so Unity can save a hit as a plain value with its fields.

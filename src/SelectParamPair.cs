@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SelectParamPair
+{
+	public string title;
+	public int data;
+}
