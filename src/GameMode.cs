@@ -79,11 +79,10 @@ public abstract class GameMode : Panel
 		while (_hits.Count != 0 && _hits.Peek().time < NowTime)
 		{
 			AddScore(1);
-			OnReplay(_hits.Dequeue());
+			OnReplay(lastHit = _hits.Dequeue());
 			if (_hits.Count != 0)
 			{
 				standard.SetVText(1.0f / (_hits.Peek().time - lastHit.time));
-				lastHit = _hits.Peek();
 			}
 		}
 	}

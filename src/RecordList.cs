@@ -45,6 +45,6 @@ public class RecordList : MonoBehaviour, ItemLayoutControl<Record>
 		var texts = item.GetComponentsInChildren<Text>();
 		texts[0].text = source.localRank.ToString();
 		texts[1].text = source.name;
-		texts[2].text = HighScore.gameMode.sortScoreByHps ? source.hps.ToString("F2") : source.hits.ToString();
+		texts[2].text = HighScore.gameMode && HighScore.gameMode.sortScoreByHps ? source.hps.ToString("F2") : source.hits.ToString();
 	}
 }
