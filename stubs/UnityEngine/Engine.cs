@@ -37,7 +37,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime = 1f / 60;
-		public static float time;
 	}
 
 	public static class Screen

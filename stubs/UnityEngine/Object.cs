@@ -91,7 +91,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy
 		{
@@ -192,7 +191,7 @@ namespace UnityEngine
 		[NonSerialized] internal GameObject gameObject_;
 
 		public GameObject gameObject { get { return gameObject_; } internal set { gameObject_ = value; } }
-		public virtual Transform transform { get { return gameObject_.transform; } }
+		public Transform transform { get { return gameObject_.transform; } }
 		public new string name { get { return gameObject_.name; } set { gameObject_.name = value; } }
 		public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject_.GetComponentInChildren<T>(); }

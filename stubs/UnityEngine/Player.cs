@@ -35,7 +35,6 @@ namespace UnityEngine
 				if (b.Live && b.enabled) b.Call("Update");
 			}
 			foreach (var b in all) b.StepCoroutines();
-			Time.time += Time.deltaTime;
 			Input.down.Clear();
 			Input.up.Clear();
 			Input.mouseDown = Input.mouseUp = false;

@@ -13,7 +13,7 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 		public Quaternion localRotation;
 
-		public Transform parent { get { return parent_; } set { SetParent(value); } }
+		public Transform parent { get { return parent_; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
