@@ -41,7 +41,7 @@ namespace UnityEngine
 			Input.acceleration = Vector3.zero;
 		}
 
-		public static void Frames(float seconds)
+		static void Frames(float seconds)
 		{
 			for (int i = 0; i < Math.Round(seconds / Time.deltaTime); i++) Frame();
 		}
@@ -87,9 +87,10 @@ namespace UnityEngine
 			switch (words[0])
 			{
 				case "click":
-					var button = Find<Button>(words.Length > 1 ? words[1] : "", true);
+					var label = string.Join(" ", words.Skip(1));
+					var button = Find<Button>(label, true);
 					if (button) button.onClick.Invoke();
-					else Console.Out.WriteLine("no visible button " + (words.Length > 1 ? words[1] : ""));
+					else Console.Out.WriteLine("no visible button " + label);
 					break;
 				case "type":
 					var field = Find<InputField>(words.Length > 1 ? words[1] : "", false);
