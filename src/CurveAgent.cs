@@ -23,9 +23,9 @@ public class CurveAgent : MonoBehaviour
 		int steps = hits == null || hits.Count == 0 ? 0 : Mathf.CeilToInt(record.totalTime);
 		var counts = new int[steps];
 		int most = 1;
-		foreach (var hit in steps == 0 ? new List<RecordHit>() : hits)
+		for (int i = 0; steps != 0 && i < hits.Count; i++)
 		{
-			int step = Mathf.Min((int)hit.time, steps - 1);
+			int step = Mathf.Min((int)hits[i].time, steps - 1);
 			most = Mathf.Max(most, ++counts[step]);
 		}
 		var size = ((RectTransform)transform).sizeDelta;

@@ -102,6 +102,12 @@ namespace UnityEngine
 			if (active == value) return;
 			bool was = activeInHierarchy;
 			active = value;
+			Changed(was);
+		}
+
+		/// <summary>Wakes or puts to sleep the behaviours below when the object's activeInHierarchy changed.</summary>
+		internal void Changed(bool was)
+		{
 			if (was && !activeInHierarchy) Deactivate();
 			else if (!was && activeInHierarchy) Activate();
 		}

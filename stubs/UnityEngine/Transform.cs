@@ -32,8 +32,7 @@ namespace UnityEngine
 			parent_ = newParent;
 			if (parent_ != null) parent_.children.Add(this);
 			else GameObject.roots.Add(gameObject);
-			if (was && !gameObject.activeInHierarchy) gameObject.Deactivate();
-			else if (!was && gameObject.activeInHierarchy) gameObject.Activate();
+			gameObject.Changed(was);
 		}
 
 		public void SetSiblingIndex(int index)
