@@ -279,7 +279,7 @@ public static class Scene
 			Button(modes[i].ModeName, grid.transform, 0, 480 - i * 80).gameObject.AddComponent<ModeButton>().mode = modes[i];
 		}
 
-		game.blockInput = Make("Cover", r, 0, 0, 480, 800);
+		game.blockInput = Make("Cover", r, 240, 400, 480, 800);
 		game.blockInput.AddComponent<Image>();
 		game.blockInput.SetActive(false);
 		return root;

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of ../shared/JOBS.md, played with the typed commands.</summary>
+/// <summary>One test a job of the game, played with the typed commands.</summary>
 public class JobTests
 {
 	static IEnumerable<Vector2> Notes(string screen)
@@ -79,6 +79,10 @@ public class JobTests
 			Assert.DoesNotContain("Back (50, 760)", main);
 			Assert.Equal("About", Play.Text(play.Run("click About", "wait 0.5", "screen"), "Title"));
 			Assert.Contains("Play (240, 450)", play.Run("click Back", "wait 0.5", "screen"));
+			Assert.Contains("button Back is covered", play.Run("click Settings", "click Back"));
+			var closed = play.Run("wait 0.5", "key Escape", "wait 0.5", "screen");
+			Assert.Contains("Play (240, 450)", closed);
+			Assert.DoesNotContain("Cover", closed);
 			Assert.DoesNotContain("LifeBar", main);
 			Assert.Contains("LifeBar", play.StartMode("Tap") + play.Screen());
 		}

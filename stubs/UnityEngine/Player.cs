@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop: runs frames and reads one typed command a line
-// (click, type, tap, drag, key, shake, wait, screen, quit), as ../shared/DESIGN.md lists them.
-// Not the engine itself: it draws nothing and prints what a player would see on `screen`.
+// (click, type, tap, drag, key, shake, wait, screen, quit). Not the engine itself: it draws nothing
+// and prints what a player would see on `screen`.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -89,12 +89,14 @@ namespace UnityEngine
 				case "click":
 					var label = string.Join(" ", words.Skip(1));
 					var button = Find<Button>(label, true);
-					if (button) button.onClick.Invoke();
-					else Console.Out.WriteLine("no visible button " + label);
+					if (!button) Console.Out.WriteLine("no visible button " + label);
+					else if (Covered(button)) Console.Out.WriteLine("button " + label + " is covered");
+					else button.onClick.Invoke();
 					break;
 				case "type":
 					var field = Find<InputField>(words.Length > 1 ? words[1] : "", false);
-					if (field)
+					if (field && Covered(field)) Console.Out.WriteLine("input field " + words[1] + " is covered");
+					else if (field)
 					{
 						field.text = string.Join(" ", words.Skip(2));
 						field.onEndEdit.Invoke(field.text);
@@ -177,6 +179,29 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		/// <summary>As the engine's pointer meets it: a visible image drawn after the control (later in
+		/// hierarchy order, and not inside it) spans the control's position.</summary>
+		static bool Covered(Component control)
+		{
+			var p = control.transform.position;
+			bool after = false;
+			foreach (var root in GameObject.roots.ToArray())
+			{
+				foreach (RectTransform t in root.GetComponentsInChildren<Transform>())
+				{
+					if (t == control.transform)
+					{
+						after = true;
+						continue;
+					}
+					if (!after || !t.GetComponent<Image>() || !Visible(t.gameObject) || Ancestors(t).Contains(control.transform)) continue;
+					var q = t.position;
+					if (Math.Abs(p.x - q.x) <= t.sizeDelta.x / 2 && Math.Abs(p.y - q.y) <= t.sizeDelta.y / 2) return true;
+				}
+			}
+			return false;
 		}
 
 		static IEnumerable<Transform> Ancestors(Transform t)
