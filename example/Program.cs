@@ -1,5 +1,5 @@
 // The host's part: builds the scene Unity would load, then runs frames with the typed commands read
-// from standard input (see ../shared/DESIGN.md) until quit or the end of input.
+// from standard input until quit or the end of input.
 using System;
 using UnityEngine;
 
