@@ -220,7 +220,7 @@ public class DivideMode : GameMode
 
 		emit.Missed = m =>
 		{
-			Life -= 0.05f;
+			Life -= missLife;
 		};
 	}
 

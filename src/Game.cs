@@ -51,6 +51,7 @@ public class Game : MonoBehaviour
 	GameInfo info;
 	int blockCount;
 	float bmgVolume;
+	IEnumerator playerInfo;
 
 	public static System.Random rondom = new System.Random();
 
@@ -131,10 +132,10 @@ public class Game : MonoBehaviour
 		{
 			Panel.stackPanel.Peek().Hide();
 		}
-		// Volume steps 0.05 per frame toward the target, so going from 1 to 0.2 takes 16 frames,
-		// about a quarter second at 60 fps.
-		if (bgm.volume > bmgVolume) bgm.volume -= 0.05f;
-		else if (bgm.volume < bmgVolume) bgm.volume += 0.05f;
+		// Volume steps 0.05 per frame toward the target and stops on it, so going from 1 to 0.2
+		// takes 16 frames, about a quarter second at 60 fps.
+		if (bgm.volume > bmgVolume) bgm.volume = Mathf.Max(bmgVolume, bgm.volume - 0.05f);
+		else if (bgm.volume < bmgVolume) bgm.volume = Mathf.Min(bmgVolume, bgm.volume + 0.05f);
 	}
 	public static bool Loged()
 	{
@@ -323,7 +324,7 @@ public class Game : MonoBehaviour
 			else if (a.hits == b.hits)
 			{
 				if (a.date < b.date) return -1;
-				else return 1;
+				else return a.date > b.date ? 1 : 0;
 			}
 			else return 1;
 		});
@@ -376,10 +377,10 @@ public class Game : MonoBehaviour
 
 	public static void RefreshPlayerInfo()
 	{
-		// A new enumerator is passed to StopCoroutine, so a running request is not stopped and two
-		// may overlap.
-		instance.StopCoroutine(instance.GetPlayerInfo());
-		instance.StartCoroutine(instance.GetPlayerInfo());
+		// A request still running is stopped first, so only the newest one writes the text.
+		if (instance.playerInfo != null) instance.StopCoroutine(instance.playerInfo);
+		instance.playerInfo = instance.GetPlayerInfo();
+		instance.StartCoroutine(instance.playerInfo);
 	}
 	IEnumerator GetPlayerInfo()
 	{
@@ -402,6 +403,7 @@ public class Game : MonoBehaviour
 			Debug.Log("net:getPlayerInfo failed");
 			Debug.Log(getPlayerInfoOperate.error);
 			Debug.Log(getPlayerInfoOperate.text);
+			playerInfoText.text = getPlayerInfoOperate.error;
 			yield break;
 		}
 		// The server reply is expected as three fields split by '|'; any other count is dropped

@@ -14,6 +14,7 @@ public class HighScore : Panel
 	public RecordList recordList;
 
  	RankType rankType;
+	IEnumerator worldRank;
 
 	private void Start()
 	{
@@ -80,16 +81,16 @@ public class HighScore : Panel
 	}
 	public override void OnShow()
 	{
+		// An earlier download still running is stopped, so its reply can't replace this list.
+		if (worldRank != null) StopCoroutine(worldRank);
 		if (rankType == RankType.Local)
 		{
 			recordList.Bind(Game.GetRecord(gameMode,null));
 		}
 		else
 		{
-			// A new enumerator is passed, so an earlier download is not stopped; the one that
-			// finishes last decides the list.
-			StopCoroutine(ShowWorldRank());
-			StartCoroutine(ShowWorldRank());
+			worldRank = ShowWorldRank();
+			StartCoroutine(worldRank);
 		}
 		modeDetail.text = gameMode.ModeDiscribe;
 	}

@@ -40,12 +40,13 @@ public class MotifyGridCellSize : MonoBehaviour
         {
             if (fixY != 0)
             {
-                // Fits fixY rows, or the active-child count when fixY is 0, into the height:
+                // Fits fixY rows, or the active-child count when fixY is 0 (the size is kept while none
+                // is active), into the height:
                 // height 500, spacing 10, no padding, 4 rows gives (500 - 30) / 4 = 117.5.
                 grid.cellSize = new Vector2(grid.cellSize.x, 
                     (root.rect.height - grid.spacing.y * (fixY - 1) - grid.padding.bottom - grid.padding.top) / fixY);
             }
-            else
+            else if (count != 0)
                 grid.cellSize = new Vector2(grid.cellSize.x, 
                     (root.rect.height - grid.spacing.y * (count - 1) - grid.padding.bottom - grid.padding.top) / count);
         }
@@ -58,7 +59,7 @@ public class MotifyGridCellSize : MonoBehaviour
                     (root.rect.width - grid.spacing.x * (fixX - 1) - grid.padding.left - grid.padding.right) / fixX,
                     grid.cellSize.y);
             }
-            else
+            else if (count != 0)
                 grid.cellSize = new Vector2(
                     (root.rect.width - grid.spacing.x * (count - 1) - grid.padding.left - grid.padding.right) / count,
                     grid.cellSize.y);

@@ -33,6 +33,8 @@ public class RhythmMode : GameMode
 			levelUpCount = 0;
 		}
 
+		// Speed is in pixels a frame, so it is taken from this frame's duration.
+		emit.Speed = -Time.deltaTime * moveSpeed * Screen.height;
 			emit.Updata();
 	}
 
@@ -134,7 +136,7 @@ public class RhythmMode : GameMode
 
 		emit.Missed = m =>
 		{
-			Life -= 0.05f;
+			Life -= missLife;
 		};
 	}
 

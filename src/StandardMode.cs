@@ -112,6 +112,8 @@ public class StandardMode : MonoBehaviour
         {
             t = 0;
         }
+        // Rounded to hundredths first, so 19.996 gives "20.00" and not "1"+"10.00".
+        t = (float)System.Math.Round(t, 2);
         // Tens digit, then the remainder with two decimals: 23.456 gives "2"+"3.46" = "23.46", and
         // 7.5 gives "07.50". Negative times show as "00.00".
         return string.Format("{0}{1:F2}", (int)(t / 10), t % 10);

@@ -217,6 +217,15 @@ public class JobTests
 			var lanes = Notes(play.Run("key A", "wait 3", "screen")).Select(n => n.x).Distinct().OrderBy(x => x);
 			Assert.Equal(new float[] { 80, 240, 400 }, lanes);
 		}
+		using (var play = new Play())
+		{
+			// Set up on a slow frame, the notes still fall 0.25 screen heights a second at 60 fps.
+			Time.deltaTime = 1f / 30;
+			try { play.StartMode("Rhythm"); }
+			finally { Time.deltaTime = 1f / 60; }
+			var before = Notes(play.Run("key A", "wait 1", "screen")).First(n => n.y > 100);
+			Assert.Contains(Notes(play.Screen()), n => n.x == before.x && System.Math.Abs(before.y - 200f / 60 - n.y) < 1.5f);
+		}
 	}
 
 	[Fact]
@@ -277,6 +286,10 @@ public class JobTests
 			Assert.Equal("Detail", Play.Text(play.Run("click Rank", "wait 0.5", "click Row(Clone)", "wait 0.5", "screen"), "Title"));
 			play.Run("key Escape", "wait 0.5", "key Escape", "wait 0.5", "key Escape", "wait 0.5", "key Escape", "wait 0.5", "click Shake", "wait 0.5", "click HighScore", "wait 0.5");
 			Assert.Equal("No score list.", Play.Text(play.Run("click World", "screen"), "Name"));
+			// World, then back to Local before the download's reply: the local list (empty) stays.
+			Game.instance.highScore.rankRange.Select((int)RankType.World, true);
+			Game.instance.highScore.rankRange.Select((int)RankType.Local, true);
+			Assert.Null(Play.Text(play.Run("wait 0", "screen"), "Name"));
 		}
 	}
 
