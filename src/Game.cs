@@ -51,7 +51,7 @@ public class Game : MonoBehaviour
 	GameInfo info;
 	int blockCount;
 	float bmgVolume;
-	IEnumerator playerInfo;
+	Coroutine playerInfo;
 
 	public static System.Random rondom = new System.Random();
 
@@ -379,8 +379,7 @@ public class Game : MonoBehaviour
 	{
 		// A request still running is stopped first, so only the newest one writes the text.
 		if (instance.playerInfo != null) instance.StopCoroutine(instance.playerInfo);
-		instance.playerInfo = instance.GetPlayerInfo();
-		instance.StartCoroutine(instance.playerInfo);
+		instance.playerInfo = instance.StartCoroutine(instance.GetPlayerInfo());
 	}
 	IEnumerator GetPlayerInfo()
 	{

@@ -14,7 +14,7 @@ public class HighScore : Panel
 	public RecordList recordList;
 
  	RankType rankType;
-	IEnumerator worldRank;
+	Coroutine worldRank;
 
 	private void Start()
 	{
@@ -89,8 +89,7 @@ public class HighScore : Panel
 		}
 		else
 		{
-			worldRank = ShowWorldRank();
-			StartCoroutine(worldRank);
+			worldRank = StartCoroutine(ShowWorldRank());
 		}
 		modeDetail.text = gameMode.ModeDiscribe;
 	}
