@@ -18,7 +18,7 @@ public class CountMode : GameMode
 	public int startPatchLevel;
 	public float levelUpTime;
 	public int levelUpStep;
-	int currentPatchLeve;
+	int currentPatchLevel;
 	float levelUpCount;
 	float nextCreateCount;
 
@@ -32,13 +32,13 @@ public class CountMode : GameMode
 		
 		if (levelUpCount > levelUpTime)
 		{
-			currentPatchLeve+=levelUpStep;
+			currentPatchLevel+=levelUpStep;
 			levelUpCount = 0;
 		}
 
 		// Life drains in proportion to the current note count, so a higher level empties the bar
 		// faster.
-		Life -= Time.deltaTime * currentPatchLeve * buckleBloodRate;
+		Life -= Time.deltaTime * currentPatchLevel * buckleBloodRate;
 	}
 
 	public void CreateNote(int num)
@@ -51,7 +51,7 @@ public class CountMode : GameMode
 		tr.localScale = Vector3.one;
 		// Z is set to -num so later notes sort differently in depth; X spans 10–90% of width and Y
 		// spans 20–80% of height.
-		tr.position = new Vector3(Game.rondom.Next((int)(Screen.width * 0.1f), (int)(Screen.width * 0.9f)), Game.rondom.Next((int)(Screen.height * 0.2f), (int)(Screen.height * 0.8f)), -num);
+		tr.position = new Vector3(Game.random.Next((int)(Screen.width * 0.1f), (int)(Screen.width * 0.9f)), Game.random.Next((int)(Screen.height * 0.2f), (int)(Screen.height * 0.8f)), -num);
 
 		var btn = go.GetComponentInChildren<Button>();
 		// Pooled objects keep old listeners, so they are cleared before the new closure is added.
@@ -76,7 +76,7 @@ public class CountMode : GameMode
 				
 				// The refill is scaled by deltaTime and 1/level, so each hit gives back less as
 				// more notes are live.
-				Life += Time.deltaTime * (1.0f / currentPatchLeve) * backBloodRate;
+				Life += Time.deltaTime * (1.0f / currentPatchLevel) * backBloodRate;
 			}
 		});
 		go.GetComponentInChildren<TweenAnimation>().PlayIn();
@@ -88,10 +88,10 @@ public class CountMode : GameMode
 	{
 		if (ChildModeType == 0)
 		{
-			// In child mode 0, a full batch of currentPatchLeve notes appears only after every
+			// In child mode 0, a full batch of currentPatchLevel notes appears only after every
 			// note is cleared.
 			if (list.Count == 0)
-				for (int i = 0; i < currentPatchLeve; i++)
+				for (int i = 0; i < currentPatchLevel; i++)
 				{
 					CreateNote(nextNum);
 				}
@@ -101,7 +101,7 @@ public class CountMode : GameMode
 			nextCreateCount += Time.deltaTime;
 			// In the other child modes, one note is added every 0.1 s until the live count reaches
 			// the level.
-			if (list.Count < currentPatchLeve && nextCreateCount > 0.1f)
+			if (list.Count < currentPatchLevel && nextCreateCount > 0.1f)
 			{
 				CreateNote(nextNum);
 				nextCreateCount = 0;
@@ -133,7 +133,7 @@ public class CountMode : GameMode
 	{
 		nextNum = 1;
 		currentNum = nextNum;
-		currentPatchLeve = startPatchLevel;
+		currentPatchLevel = startPatchLevel;
 		// Starting at 0.1 lets the first note in the timed branch appear on the first frame.
 		nextCreateCount = 0.1f;
 		note.SetActive(false);

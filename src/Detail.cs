@@ -65,7 +65,7 @@ public class Detail : Panel
         scoreTitle.text = gameMode.sortScoreByHps ? "HITS/S" : "SCORE";
         score.text = gameMode.sortScoreByHps ? record.hps.ToString("F2") : record.hits.ToString();
         playDetail.text = string.Format("Played by {0} at {1}", record.name, record.date);
-        modeDetail.text = gameMode.ModeDiscribe;
+        modeDetail.text = gameMode.ModeDescription;
         // Records flagged IsEmptyHit have their player line shown in red.
         playDetail.color = record.IsEmptyHit ? Color.red : Color.white;
         // Curve and replay stay hidden until LoadReplay succeeds.

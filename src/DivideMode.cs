@@ -21,11 +21,11 @@ public class DivideMode : GameMode
 	public Color normalColor;
 
 	/// <summary>
-	/// Per-pointer stroke state; NDis is the note this stroke is currently locked onto.
+	/// Per-pointer stroke state; lockedNote is the note this stroke is currently locked onto.
 	/// </summary>
 	class TouchData
 	{
-		public Transform NDis;
+		public Transform lockedNote;
 		public ScratchFx fx;
 		public Vector2 start;
 		public Vector2 last;
@@ -74,20 +74,20 @@ public class DivideMode : GameMode
 	bool CheckHit(TouchData d, Transform note)
 	{
 		float dis;
-		if (d.NDis)
+		if (d.lockedNote)
 		{
-			dis = MathHelper.GetNearestDistance(d.start, d.last, d.NDis.position);
+			dis = MathHelper.GetNearestDistance(d.start, d.last, d.lockedNote.position);
 			if (dis < juageDis)
 
 				return true;
-			d.NDis = null;
+			d.lockedNote = null;
 		}
 		dis = MathHelper.GetNearestDistance(d.start, d.last, note.position);
 		d.fx.Color = dis < juageDis ? hitColor : normalColor;
 		note.GetComponent<Image>().color = dis < juageDis ? hitColor : normalColor;
 		if (dis < juageDis)
-			d.NDis = note;
-		return d.NDis != null;
+			d.lockedNote = note;
+		return d.lockedNote != null;
 	}
 	void Remove(int id, Vector2 pos)
 	{
@@ -113,7 +113,7 @@ public class DivideMode : GameMode
 			levelUpCount = 0;
 		}
 
-		emit.Updata();
+		emit.Update();
 	}
 
 	public override void InputStatus()
@@ -171,8 +171,8 @@ public class DivideMode : GameMode
 		{
 			// The next note is placed above the last one; the gap is a random pixel distance
 			// divided by speed and doubled.
-			Transform tr = emit.Create(new Vector3(Game.rondom.Next(Screen.width) * 0.8f, emit.LastMissilePositionY + Game.rondom.Next(100, Screen.height) / -emit.Speed * 2));
-			tr.Rotate(new Vector3(0, 0, Game.rondom.Next(360)));
+			Transform tr = emit.Create(new Vector3(Game.random.Next(Screen.width) * 0.8f, emit.LastMissilePositionY + Game.random.Next(100, Screen.height) / -emit.Speed * 2));
+			tr.Rotate(new Vector3(0, 0, Game.random.Next(360)));
 			tr.GetComponent<Image>().color = normalColor;
 		};
 		emit.HitCondition = m =>
@@ -186,7 +186,7 @@ public class DivideMode : GameMode
 				{
 					for (int i = 0; i < data.Count; i++)
 					{
-						if (data[i].id == item.fingerId && data[i].NDis == m)
+						if (data[i].id == item.fingerId && data[i].lockedNote == m)
 						{
 							AddRecord(data[i].start, data[i].last, false);
 							CreateHitFx(m.position, MathHelper.GetAngle(data[i].start, data[i].last) + 90);
@@ -200,7 +200,7 @@ public class DivideMode : GameMode
 			{
 				for (int i = 0; i < data.Count; i++)
 				{
-					if (data[i].id == 100 && data[i].NDis == m)
+					if (data[i].id == 100 && data[i].lockedNote == m)
 					{
 						AddRecord(data[i].start, data[i].last, false);
 						CreateHitFx(m.position, MathHelper.GetAngle(data[i].start, data[i].last) + 90);

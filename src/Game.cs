@@ -50,10 +50,10 @@ public class Game : MonoBehaviour
 	internal List<Record> localRecords;
 	GameInfo info;
 	int blockCount;
-	float bmgVolume;
+	float bgmVolume;
 	Coroutine playerInfo;
 
-	public static System.Random rondom = new System.Random();
+	public static System.Random random = new System.Random();
 
 	public void Awake()
 	{
@@ -134,24 +134,24 @@ public class Game : MonoBehaviour
 		}
 		// Volume steps 0.05 per frame toward the target and stops on it, so going from 1 to 0.2
 		// takes 16 frames, about a quarter second at 60 fps.
-		if (bgm.volume > bmgVolume) bgm.volume = Mathf.Max(bmgVolume, bgm.volume - 0.05f);
-		else if (bgm.volume < bmgVolume) bgm.volume = Mathf.Min(bmgVolume, bgm.volume + 0.05f);
+		if (bgm.volume > bgmVolume) bgm.volume = Mathf.Max(bgmVolume, bgm.volume - 0.05f);
+		else if (bgm.volume < bgmVolume) bgm.volume = Mathf.Min(bgmVolume, bgm.volume + 0.05f);
 	}
-	public static bool Loged()
+	public static bool Logged()
 	{
 		// A name containing "local" in any case, or an empty name, counts as not logged in.
 		return !(Settings.local.currentPlayerName.ToLower().Contains("local") || string.IsNullOrEmpty(Settings.local.currentPlayerName));
 	}
 	public static Vector2 GetRandomVector2()
 	{
-		return new Vector2(rondom.Next(0,Screen.width), rondom.Next(0, Screen.height));
+		return new Vector2(random.Next(0,Screen.width), random.Next(0, Screen.height));
 	}
 
 	public static void SaveRecord(GameMode mode, Record r)
 	{
 		// The rank check runs before the record is added, so it looks for r among the stored
 		// records; a record not yet stored gets -1, which still passes the limit of 50.
-		if (r != null && r.IsVaild && GetRecordRank(mode, r,RankType.Local) <= 50)
+		if (r != null && r.IsValid && GetRecordRank(mode, r,RankType.Local) <= 50)
 		{
 			if (instance.localRecords == null) LoadRecord();
 			instance.localRecords.Add(r);
@@ -285,13 +285,13 @@ public class Game : MonoBehaviour
 			{
 				// In game the music is ducked to 0.2 instead of stopped; Update fades toward this
 				// value.
-				instance.bmgVolume = 0.2f;
+				instance.bgmVolume = 0.2f;
 			}
-			else instance.bmgVolume = 1f;
+			else instance.bgmVolume = 1f;
 		}
 		else
 		{
-			instance.bmgVolume = 0;
+			instance.bgmVolume = 0;
 		}
 	}
 	public static void PlayEffect(AudioClip clip)
@@ -384,7 +384,7 @@ public class Game : MonoBehaviour
 	IEnumerator GetPlayerInfo()
 	{
 		var playerInfoText = instance.playerInfoAnimation.GetComponentInChildren<UnityEngine.UI.Text>();
-		if (!Loged())
+		if (!Logged())
 		{
 			playerInfoText.text = "Modify the player name in the\n settings to upload scores.";
 			yield return new WaitForSeconds(3);
@@ -422,7 +422,7 @@ public class Game : MonoBehaviour
 	{
 		set
 		{
-			if (!Loged())
+			if (!Logged())
 			{
 				return;
 			}

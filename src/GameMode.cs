@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 
 /// <summary>
-/// Base class for the modes. Update drives a small state machine through the updata/condition
+/// Base class for the modes. Update drives a small state machine through the update/condition
 /// delegate pairs: start → input → clear, or replay → clear.
 /// </summary>
 public abstract class GameMode : Panel
@@ -29,8 +29,8 @@ public abstract class GameMode : Panel
 	private Record _record;
 	protected Queue<RecordHit> _hits = new Queue<RecordHit>();
 	public delegate bool ConditionMethod();
-	public delegate void UpdataMethod();
-	public UpdataMethod updata;
+	public delegate void UpdateMethod();
+	public UpdateMethod update;
 	public ConditionMethod condition;
 	public abstract void InputStatus();
 	public abstract bool StartCondition();
@@ -113,17 +113,17 @@ public abstract class GameMode : Panel
 
 	void Update()
 	{
-		if (updata != null)
+		if (update != null)
 		{
 			// Time and mode logic advance only while playing or replaying.
-			if (updata == InputStatus || updata == ReplayStatus)
+			if (update == InputStatus || update == ReplayStatus)
 			{
 				RunTime(runMinusTime);
 				UpdateMode();
 			}
-			// During live input, updata runs only while life remains.
-			if (updata != InputStatus || Life > 0)
-				updata();
+			// During live input, update runs only while life remains.
+			if (update != InputStatus || Life > 0)
+				update();
 		}
 
 		if (condition == StartCondition)
@@ -131,7 +131,7 @@ public abstract class GameMode : Panel
 			// A press on the pause button must not start the run.
 			if (!standard.OverPauseBtn() && condition())
 			{
-				updata = InputStatus;
+				update = InputStatus;
 				condition = EndCondition;
 				standard.ShowRetryBtn();
 			}
@@ -141,7 +141,7 @@ public abstract class GameMode : Panel
 		{
 			if (condition() || Life <= 0)
 			{
-				updata = ClearStatus;
+				update = ClearStatus;
 				condition = null;
 				// In count-up modes the elapsed time becomes the record's total.
 				if (!runMinusTime)
@@ -161,7 +161,7 @@ public abstract class GameMode : Panel
 		{
 			if (condition() || Life <= 0)
 			{
-				updata = ClearStatus;
+				update = ClearStatus;
 				condition = null;
 				Hide();
 			}
@@ -204,7 +204,7 @@ public abstract class GameMode : Panel
 		_record = r;
 		_hits = r.ToQueue();
 		condition = ReplayCondition;
-		updata = ReplayStatus;
+		update = ReplayStatus;
 		standard.Replay(r);
 		SetReplay();
 	}
@@ -220,7 +220,7 @@ public abstract class GameMode : Panel
 		standard.ReStart();
 		standard.SetScoreText(_score);
 		condition = StartCondition;
-		updata = null;
+		update = null;
 		Life = 1;
 		// Modes without timings start the clock at 0 and count up.
 		SetTime(timings.Count == 0 ? 0 : _timing);
@@ -302,7 +302,7 @@ public abstract class GameMode : Panel
 	/// </summary>
 	public string ModeName { get { return GetType().Name.Replace("Mode", string.Empty); } }
 
-	public string ModeDiscribe
+	public string ModeDescription
 	{
 		get
 		{
@@ -352,7 +352,7 @@ public abstract class GameMode : Panel
 		var t = Game.instance.bar.colors;
 		t.disabledColor = new Color(1, 1, 1, 1);
 		Game.instance.bar.colors = t;
-		CrearFx();
+		ClearFx();
 		ReStart();
 	}
 
@@ -367,11 +367,11 @@ public abstract class GameMode : Panel
 
 	public override void OnCloseFinish()
 	{
-		CrearFx();
+		ClearFx();
 		Game.instance.bar.value = 0;
 	}
 
-	void CrearFx()
+	void ClearFx()
 	{
 		ClearType<HitFx>();
 		ClearType<ScratchFx>();

@@ -91,7 +91,7 @@ public class HighScore : Panel
 		{
 			worldRank = StartCoroutine(ShowWorldRank());
 		}
-		modeDetail.text = gameMode.ModeDiscribe;
+		modeDetail.text = gameMode.ModeDescription;
 	}
 
 }

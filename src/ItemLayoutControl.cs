@@ -8,5 +8,5 @@ using UnityEngine;
 public interface ItemLayoutControl<T>
 {
     void Initialize(T source, GameObject item);
-    void Motify(T source, GameObject item);
+    void Modify(T source, GameObject item);
 }

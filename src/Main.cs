@@ -63,14 +63,14 @@ public class Main : Panel {
 	public override void OnClose ()
 	{
 		base.OnClose ();
-		if (!Game.Loged ())
+		if (!Game.Logged ())
 			Game.instance.playerInfoAnimation.PlayOut ();
 	}
 
 	public override void OnShow ()
 	{
 		base.OnShow ();
-		if (!Game.Loged ())
+		if (!Game.Logged ())
 			Game.instance.playerInfoAnimation.PlayIn ();
 	}
 }

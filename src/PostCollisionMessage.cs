@@ -9,15 +9,15 @@ public class PostCollisionMessage : MonoBehaviour {
 	public delegate void TriggerEnterAction(Collider2D collision);
 
 	GameMode mode;
-	CollisionEnterAction collisonAction;
+	CollisionEnterAction collisionAction;
 	TriggerEnterAction triggerAction;
 
 	public CollisionEnterAction CollisionAction {
 		get {
-			return collisonAction;
+			return collisionAction;
 		}
 		set {
-			collisonAction = value;
+			collisionAction = value;
 		}
 	}
 
@@ -40,8 +40,8 @@ public class PostCollisionMessage : MonoBehaviour {
 	/// Does nothing when no callback is set; assigning a callback replaces the previous one.
 	/// </summary>
 	public void OnCollisionEnter2D(Collision2D collision){
-		if (collisonAction != null)
-			collisonAction (collision);
+		if (collisionAction != null)
+			collisionAction (collision);
 	}
 
 	public void OnTriggerEnter2D(Collider2D collision){

@@ -37,7 +37,7 @@ public class Record
 
 	public bool IsEmptyHit { get { return hits == 0; } }
 
-	public bool IsVaild { get { return hits > 0 && data != null && data.Count == hits; } }
+	public bool IsValid { get { return hits > 0 && data != null && data.Count == hits; } }
 
 	public bool IsLocal { get { return Game.instance.localRecords != null && Game.instance.localRecords.Contains(this); } }
 

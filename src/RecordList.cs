@@ -24,7 +24,7 @@ public class RecordList : MonoBehaviour, ItemLayoutControl<Record>
 				Initialize(records[i], items[i]);
 			}
 			items[i].SetActive(true);
-			Motify(records[i], items[i]);
+			Modify(records[i], items[i]);
 		}
 		for (int i = records.Count; i < items.Count; i++)
 			items[i].SetActive(false);
@@ -40,7 +40,7 @@ public class RecordList : MonoBehaviour, ItemLayoutControl<Record>
 		});
 	}
 
-	public void Motify(Record source, GameObject item)
+	public void Modify(Record source, GameObject item)
 	{
 		var texts = item.GetComponentsInChildren<Text>();
 		texts[0].text = source.localRank.ToString();

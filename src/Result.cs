@@ -53,9 +53,9 @@ public class Result : Panel {
 	IEnumerator UploadScore(){
 		worldRankDetail.text = "Global Rank\t #--";
 		// Invalid records are never uploaded and keep the "#--" placeholder.
-		if (!record.IsVaild)
+		if (!record.IsValid)
 			yield break;
-		if (!Game.Loged ()) {
+		if (!Game.Logged ()) {
 			worldRankDetail.text = "Change player name to upload score.";
 			yield break;
 		}
@@ -97,9 +97,9 @@ public class Result : Panel {
 		// For example, hps 3.456 shows as "3.46".
 		score.text = gameMode.sortScoreByHps ? string.Format("{0:F2}", record.hps) : record.hits.ToString ();
 		playDetail.text = string.Format("Played by {0} at {1}", record.name, record.date);
-		modeDetail.text = gameMode.ModeDiscribe;
+		modeDetail.text = gameMode.ModeDescription;
 		rankDetail.text = string.Format ("Local Rank \t#{0}", Game.GetRecordRank(gameMode, record, RankType.Local));
-		playDetail.color = record.IsVaild ? Color.white : Color.red;
+		playDetail.color = record.IsValid ? Color.white : Color.red;
 		replay.gameObject.SetActive (gameMode.supportReplay);
 		curve.SetRecord (record);
 		curve.DrawAll ();

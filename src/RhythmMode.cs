@@ -35,7 +35,7 @@ public class RhythmMode : GameMode
 
 		// Speed is in pixels a frame, so it is taken from this frame's duration.
 		emit.Speed = -Time.deltaTime * moveSpeed * Screen.height;
-			emit.Updata();
+		emit.Update();
 	}
 
 	public override void InputStatus()
@@ -48,7 +48,7 @@ public class RhythmMode : GameMode
 		return Input.GetKeyDown(KeyCode.A) || Input.GetMouseButton(0) || Input.touchCount > 0;
 	}
 
-	void CreateNode(int index, float slice)
+	void CreateNote(int index, float slice)
 	{
 		// The lane centre is at (index + 0.5) lane widths. The vertical gap is
 		// moveSpeed·height/currentHps scaled by slice, e.g. slice 0.5 halves it.
@@ -84,19 +84,19 @@ public class RhythmMode : GameMode
 		emit.Action = m =>
 		{
 			if (ChildModeType == 0)
-				CreateNode(0, 1);
+				CreateNote(0, 1);
 			if (ChildModeType == 1)
 			{
-				CreateNode(0, 0.5f);
-				CreateNode(1, 0.5f);
+				CreateNote(0, 0.5f);
+				CreateNote(1, 0.5f);
 			}
 			if (ChildModeType == 2)
 			{
-				CreateNode(0, 0.5f);
-				CreateNode(1, 0.5f);
-				CreateNode(2, 0.5f);
+				CreateNote(0, 0.5f);
+				CreateNote(1, 0.5f);
+				CreateNote(2, 0.5f);
 				// Child mode 2 emits a 0-1-2-1 lane pattern per cycle.
-				CreateNode(1, 0.5f);
+				CreateNote(1, 0.5f);
 			}
 		};
 		emit.HitCondition = m =>

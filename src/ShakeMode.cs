@@ -8,18 +8,18 @@ class ShakeMode : GameMode
 {
 	[Header("ShakeMode")]
 	public float vaildAcc=1;
-	bool vaild;
+	bool valid;
 	public override void InputStatus()
 	{
-		if (Input.acceleration.magnitude > vaildAcc && vaild)
+		if (Input.acceleration.magnitude > vaildAcc && valid)
 		{
-			vaild = false;
+			valid = false;
 			// Shakes have no position, so a random point is recorded for the hit effect.
 			AddRecord(Vector2.zero, Game.GetRandomVector2());
 		}
 		if (Input.acceleration.magnitude < vaildAcc)
 		{
-			vaild = true;
+			valid = true;
 		}
 	}
 
@@ -35,6 +35,6 @@ class ShakeMode : GameMode
 
 	public override void SetMode()
 	{
-		vaild = true;
+		valid = true;
 	}
 }

@@ -40,7 +40,7 @@ public class TransformEmit
 		return tr;
 	}
 
-	public void Updata()
+	public void Update()
 	{
 		// Once the newest copy is on the screen, the next ones are emitted above it.
 		if (Action != null && LastMissilePositionY <= Screen.height)

@@ -38,7 +38,7 @@ public static class XmlHelper {
     /// </summary>
     public static byte[] Serialize(this object value, Type[] extraType = null) {
         using (MemoryStream ms = new MemoryStream()) {
-            XmlSerializer serializer = GetXmlSetializer(value.GetType(), extraType);
+            XmlSerializer serializer = GetXmlSerializer(value.GetType(), extraType);
             serializer.Serialize(ms, value);
             byte[] resultBytes = ms.ToArray();
             ms.Close();
@@ -47,7 +47,7 @@ public static class XmlHelper {
     }
     public static string _Serialize(this object value, Type[] extraType = null) {
         using (StringWriter textWriter = new StringWriter()) {
-            XmlSerializer serializer = GetXmlSetializer(value.GetType(), extraType);
+            XmlSerializer serializer = GetXmlSerializer(value.GetType(), extraType);
             serializer.Serialize(textWriter, value);
             string resultStr = textWriter.ToString();
             textWriter.Close();
@@ -65,7 +65,7 @@ public static class XmlHelper {
             // The suffix check is on the caller's path, so "a.XML" counts as an inverted file, not
             // plain XML.
             if (path.EndsWith(".xml")) {
-                XmlSerializer serializer = GetXmlSetializer(value.GetType(), extraType);
+                XmlSerializer serializer = GetXmlSerializer(value.GetType(), extraType);
                 serializer.Serialize(ms, value);
             }
             else {
@@ -88,7 +88,7 @@ public static class XmlHelper {
     public static T _Deserialize<T>(string stringValue, Type[] extraType = null) {
         try {
             using (StringReader textReader = new StringReader(stringValue)) {
-                XmlSerializer serializer = GetXmlSetializer(typeof(T), extraType);
+                XmlSerializer serializer = GetXmlSerializer(typeof(T), extraType);
                 object obj = serializer.Deserialize(textReader);
                 textReader.Close();
                 return (T)obj;
@@ -121,7 +121,7 @@ public static class XmlHelper {
                     return default(T);
                 }
                 if (path.EndsWith(".xml")) {
-					XmlSerializer serializer = GetXmlSetializer(typeof(T), extraType);
+					XmlSerializer serializer = GetXmlSerializer(typeof(T), extraType);
 					object obj = serializer.Deserialize(ms);
                     ms.Close();
                     return (T)obj;
@@ -147,7 +147,7 @@ public static class XmlHelper {
                 if (ms == null) {
                     return default(T);
                 }
-                XmlSerializer serializer = GetXmlSetializer(typeof(T), extraType);
+                XmlSerializer serializer = GetXmlSerializer(typeof(T), extraType);
                 object obj = serializer.Deserialize(ms);
                 ms.Close();
                 return (T)obj;
@@ -162,7 +162,7 @@ public static class XmlHelper {
     /// Caches one serializer per root type; the extraType of the first call for a type is kept, and
     /// later calls with different extra types reuse it unchanged.
     /// </summary>
-    private static XmlSerializer GetXmlSetializer(Type type, Type[] extraType) {
+    private static XmlSerializer GetXmlSerializer(Type type, Type[] extraType) {
         XmlSerializer xmlSerializer = null;
         xmlSerializerDic.TryGetValue(type, out xmlSerializer);
         if (xmlSerializer == null) {

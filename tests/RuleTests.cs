@@ -124,17 +124,17 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void LogedNeedsANameWithoutLocal()
+	public void LoggedNeedsANameWithoutLocal()
 	{
 		using (new Play())
 		{
 			foreach (var name in new[] { "local player", "My LOCAL", "" })
 			{
 				Settings.local.currentPlayerName = name;
-				Assert.False(Game.Loged());
+				Assert.False(Game.Logged());
 			}
 			Settings.local.currentPlayerName = "alice";
-			Assert.True(Game.Loged());
+			Assert.True(Game.Logged());
 		}
 	}
 
@@ -147,13 +147,13 @@ public class RuleTests
 			Assert.False(count.IsAllowStart);
 			count.ChildModeType = 1;
 			Assert.True(count.IsAllowStart);
-			Assert.Equal("Count in hidden numbers", count.ModeDiscribe);
+			Assert.Equal("Count in hidden numbers", count.ModeDescription);
 			var tap = Mode<TapMode>();
 			tap.KeyCount = 2;
 			Assert.False(tap.IsAllowStart);
 			tap.Timing = 30;
 			Assert.True(tap.IsAllowStart);
-			Assert.Equal("Tap with 2 finger(s) at 30s", tap.ModeDiscribe);
+			Assert.Equal("Tap with 2 finger(s) at 30s", tap.ModeDescription);
 			tap.KeyCount = -1;
 			Assert.False(tap.IsAllowStart);
 		}
@@ -180,14 +180,14 @@ public class RuleTests
 			tap.KeyCount = 1;
 			tap.Timing = 10;
 			var r = Made("Tap", 0, 10);
-			Assert.False(r.IsVaild);
+			Assert.False(r.IsValid);
 			Assert.True(r.IsEmptyHit);
 			Assert.True(r.IsMode(tap));
 			r.Add(0.5f, Vector2.zero, Vector2.zero);
-			Assert.True(r.IsVaild);
+			Assert.True(r.IsValid);
 			Assert.Equal(0.1f, r.hps);
 			r.SetData(new List<RecordHit>());
-			Assert.False(r.IsVaild);
+			Assert.False(r.IsValid);
 			Assert.False(Made("Tap", 1, 30).IsMode(tap));
 			Assert.False(Made("Tap", 1, 10, 2).IsMode(tap));
 			Assert.False(Made("Shake", 1, 10).IsMode(tap));
@@ -211,15 +211,15 @@ public class RuleTests
 			int missed = 0;
 			emit.Missed = m => missed++;
 			Func<int> live = () => parent.GetComponentsInChildren<Transform>().Length - 1;
-			emit.Updata();
+			emit.Update();
 			Assert.Equal(800, emit.LastMissilePositionY);
-			emit.Updata();
+			emit.Update();
 			emit.HitCondition = m => m.position.y == 600;
-			emit.Updata();
+			emit.Update();
 			emit.HitCondition = null;
 			Assert.Equal(2, live());
 			for (int i = 0; i < 8; i++)
-				emit.Updata();
+				emit.Update();
 			Assert.Equal(1, missed);
 			Assert.Equal(9, live());
 			emit.Clear();
