@@ -215,7 +215,7 @@ public class Game : MonoBehaviour
 			instance.blockCount = value;
 			// The blocking overlay is on whenever any caller still holds a count, so every
 			// increment needs a matching decrement.
-			instance.blockInput.SetActive(value == 0 ? false : true);
+			instance.blockInput.SetActive(value != 0);
 		}
 	}
 	public static string Title

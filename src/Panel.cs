@@ -101,7 +101,7 @@ public abstract class Panel : MonoBehaviour
 		gameObject.SetActive(true);
 		Game.Logo = showLogo ;
 		Game.ShowBackButton = showBackBtn;
-		Game.Title = title != string.Empty ? title: string.Empty;
+		Game.Title = title;
 		Game.ShowBar = showBar;
 		Game.ShowPlayerInfo = showPlayerInfo;
 		// Showing the panel that is already on top neither hides nor pushes it, which is how Hide
